@@ -166,15 +166,9 @@ namespace UnityEngine
 			Time.frameCount = sFrame;
 			Time.time = (float)(sFrame * (double)DeltaTime);
 
-			foreach (MonoBehaviour b in ActiveBehaviours().OfType<MonoBehaviour>())
-				if (b.enabled && !b.mStarted) {
-					b.mStarted = true;
-					object r = Send(b, "Start", null);
-					if (r is IEnumerator)
-						StartCoroutine(b, (IEnumerator)r, null);
-				}
-
+			StartPending();
 			UpdateTriggers();
+			StartPending();
 
 			foreach (MonoBehaviour b in ActiveBehaviours().OfType<MonoBehaviour>())
 				if (b.enabled && b.mStarted && !b.mDestroyed && b.gameObject.mActive)
@@ -217,6 +211,17 @@ namespace UnityEngine
 		}
 
 		// ---- the engine's inside ----
+
+		// Start, before the first Update of each enabled behaviour on an active object.
+		static void StartPending() {
+			foreach (MonoBehaviour b in ActiveBehaviours().OfType<MonoBehaviour>())
+				if (b.enabled && !b.mStarted && !b.mDestroyed) {
+					b.mStarted = true;
+					object r = Send(b, "Start", null);
+					if (r is IEnumerator)
+						StartCoroutine(b, (IEnumerator)r, null);
+				}
+		}
 
 		static IEnumerable<Behaviour> ActiveBehaviours() {
 			foreach (GameObject g in sObjects.ToArray())
