@@ -127,6 +127,10 @@ namespace UnityEngine
 
 		// Loads a level at once (at start); during frames use Application.LoadLevel.
 		public static void LoadLevel(string name) {
+			Input.sHeld.Clear();
+			Input.sWasHeld.Clear();
+			Input.sAxes.Clear();
+			QuitRequested = false;
 			Application.LoadLevel(name);
 			DoPendingLoad();
 		}
