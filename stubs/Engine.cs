@@ -54,13 +54,17 @@ namespace UnityEngine
 		public static bool isWebPlayer { get { return Engine.WebPlayer; } }
 
 		// The level loads at the end of the frame, as in Unity.
-		public static void LoadLevel(int index) { LoadLevelAsync(index); }
-		public static void LoadLevel(string name) { LoadLevelAsync(name); }
-		public static AsyncOperation LoadLevelAsync(string name) { return LoadLevelAsync(Engine.sScenes.FindIndex(s => s.Key == name)); }
-		public static AsyncOperation LoadLevelAsync(int index) {
+		public static void LoadLevel(int index) { Load(index, 0); }
+		public static void LoadLevel(string name) { LoadLevel(Engine.sScenes.FindIndex(s => s.Key == name)); }
+		// In the background: the level is there after one more frame.
+		public static AsyncOperation LoadLevelAsync(string name) { return Load(Engine.sScenes.FindIndex(s => s.Key == name), 1); }
+		public static AsyncOperation LoadLevelAsync(int index) { return Load(index, 1); }
+
+		static AsyncOperation Load(int index, int frames) {
 			if (index < 0 || index >= Engine.sScenes.Count)
 				throw new ArgumentException("Level not in the build: " + index);
 			Engine.sPendingLevel = index;
+			Engine.sPendingFrame = Time.frameCount + frames;
 			Engine.sPendingOp = new AsyncOperation();
 			return Engine.sPendingOp;
 		}
@@ -106,7 +110,7 @@ namespace UnityEngine
 		internal static HashSet<Tuple<Collider, Collider>> sTouching = new HashSet<Tuple<Collider, Collider>>();
 		internal static List<GuiCall> sGui = new List<GuiCall>();
 		internal static Vector2? sClick, sNextClick;
-		internal static int sPendingLevel = -1;
+		internal static int sPendingLevel = -1, sPendingFrame;
 		internal static AsyncOperation sPendingOp;
 		static bool sBuilding;
 		static int sFrame;
@@ -236,7 +240,7 @@ namespace UnityEngine
 		}
 
 		static void DoPendingLoad() {
-			if (sPendingLevel < 0)
+			if (sPendingLevel < 0 || sFrame < sPendingFrame)
 				return;
 			int level = sPendingLevel;
 			AsyncOperation op = sPendingOp;
