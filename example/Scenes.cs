@@ -26,6 +26,7 @@ public static class Scenes {
 		GameObject g = new GameObject(name);
 		g.transform.parent = parent;
 		g.transform.localPosition = new Vector3(x, y, z);
+		g.transform.localRotation = Quaternion.identity;
 		return g;
 	}
 
