@@ -491,10 +491,12 @@ public static class Scenes {
 		controller.radius = 0.8f;
 		raptor.AddComponent<Rigidbody>().isKinematic = true;
 
-		GameObject model = Obj(name + "Model", raptor.transform, 0, 0, 0);
-		Anim(model, "idle*", 2f, "walkCycle*", 1f, "runCycle*", 0.6f, "spotPlayer", 1f, "attack", 1f, "killPlayer", 1.5f,
+		Animation animation = Anim(raptor, "idle*", 2f, "walkCycle*", 1f, "runCycle*", 0.6f, "spotPlayer", 1f, "attack", 1f, "killPlayer", 1.5f,
 			"tauntPlayer", 2f, "eatFromGround*", 1f, "reactMeat", 0.8f, "scare", 1.5f, "reactFlare", 1f, "waitFlare*", 1f,
 			"call", 1f, "roar", 1f, "death", 2f);
+		// Its feet: a step event halfway through each walk and run cycle.
+		foreach(string cycle in new[] { "walkCycle", "runCycle" })
+			animation.GetClip(cycle).AddEvent(new AnimationEvent { functionName = "TakeStep", time = animation.GetClip(cycle).length / 2 });
 		Box(Tagged("HitBox", "Untagged", "Dino", raptor.transform, 0, 1.2f, 0), 1.4f, 2, 2.5f, false);
 		Box(Obj("AttackTrigger", raptor.transform, 0, 1, 1.8f), 1.6f, 2, 1.6f, true);
 		GameObject eye = Obj("Eye", raptor.transform, 0, 1.5f, 0.8f);
@@ -536,7 +538,7 @@ public static class Scenes {
 		Tail t = raptor.AddComponent<Tail>();
 		t.tailBone = tail.transform;
 		t.maxTailAngle = 30f;
-		raptor.AddComponent<JerkMovement>().Model = model;
+		raptor.AddComponent<JerkMovement>().Model = raptor;
 
 		EnemySoundManager sounds = raptor.AddComponent<EnemySoundManager>();
 		sounds.stepAudioSource = Source(raptor.transform, name + "Feet");

@@ -59,11 +59,19 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
+	public class AnimationEvent
+	{
+		public string functionName;
+		public float time;
+	}
+
 	public class AnimationClip : Object
 	{
 		public float length;
 		public float frameRate = 30f;
 		public WrapMode wrapMode = WrapMode.Once;
+		internal readonly List<AnimationEvent> mEvents = new List<AnimationEvent>();
+		public void AddEvent(AnimationEvent evt) { mEvents.Add(evt); }
 		public AnimationClip() {}
 		// Host side: a clip with a name and a length.
 		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
@@ -143,7 +151,12 @@ namespace UnityEngine
 		// Called by the engine each frame: clips run at their speed, a clip that isn't looping stops at its end.
 		internal void Advance(float dt) {
 			foreach (AnimationState s in mStates.Where(s => s.enabled).ToArray()) {
+				float from = s.time;
 				s.time += dt * s.speed;
+				// An event whose time the clip passes this frame is sent to this object, as in Unity.
+				foreach (AnimationEvent e in s.clip.mEvents)
+					if (Passed(from, s.time, e.time, s.length))
+						gameObject.SendMessage(e.functionName);
 				if (s.wrapMode == WrapMode.Loop) {
 					if (s.length > 0)
 						s.time = ((s.time % s.length) + s.length) % s.length;
@@ -154,6 +167,18 @@ namespace UnityEngine
 						Play(next.name);
 				}
 			}
+		}
+
+		static bool Passed(float from, float to, float t, float length) {
+			if (to < from) {
+				float swap = from;
+				from = to;
+				to = swap;
+			}
+			for (float k = (float)Math.Floor(from / length) * length; k <= to && length > 0; k += length)
+				if (k + t > from && k + t <= to)
+					return true;
+			return false;
 		}
 
 		internal override Component CloneFor(GameObject owner) {
