@@ -160,10 +160,13 @@ namespace UnityEngine
 				Step();
 		}
 
-		// Calls OnDrawGizmos of the active objects once; what they draw is printed.
+		// Calls OnDrawGizmos of the active objects once, and OnDrawGizmosSelected as if all were selected;
+		// what they draw is printed.
 		public static void DrawGizmos() {
-			foreach (Behaviour b in ActiveBehaviours())
+			foreach (Behaviour b in ActiveBehaviours()) {
 				Send(b, "OnDrawGizmos", null);
+				Send(b, "OnDrawGizmosSelected", null);
+			}
 		}
 
 		public static void Print(string line) { Out.WriteLine(line); }

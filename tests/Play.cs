@@ -15,6 +15,12 @@ public static class Play {
 			Scenes.Register();
 			sRegistered = true;
 		}
+		// The game's statics as a fresh program has them.
+		Menu.intialMenuState = Menu.MenuState.LanguageSelect;
+		Menu.currentLanguage = Menu.Language.English;
+		Persistance.playFirstBulletTutorial = Persistance.playFirstFlareTutorial = false;
+		AudioListener.volume = 1f;
+		Engine.WebPlayer = false;
 		sOut = new StringWriter();
 		Engine.Out = sOut;
 		Engine.LastException = null;

@@ -108,6 +108,10 @@ namespace Pathfinder
                         {
                             openSet.Push(neighbour.F, neighbour, neighbour);
                         }
+                        else
+                        {
+                            openSet.DecreasePriority(neighbour, neighbour.F);
+                        }
                     }
 
                 }
@@ -188,6 +192,7 @@ namespace Pathfinder
 
             HeapNode node = mHeap[0];
             mHeap[0] = mHeap[mHeapSize - 1];
+            mHeap[0].HeapIndex = 0;
             mHeapSize--;
             minHeapify(0);
 

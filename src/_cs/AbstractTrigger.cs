@@ -68,7 +68,6 @@ public class AbstractTrigger : MonoBehaviour {
 			return;
 		}
 
-		mTriggerPassed++;
 
 		if(typeOfTrigger == TriggerType.Stay && testDoTrigger()){
 			DoOnTrigger(trigger);
@@ -83,7 +82,6 @@ public class AbstractTrigger : MonoBehaviour {
 			return;
 		}
 
-		mTriggerPassed++;
 
 		if(typeOfTrigger == TriggerType.Exit && testDoTrigger()){
 			DoOnTrigger(trigger);
@@ -97,6 +95,6 @@ public class AbstractTrigger : MonoBehaviour {
 
 
 	private bool testDoTrigger(){
-		return Random.Range(0, 101) <= probabilityToTrigger * 100 && activateAfter <= mTriggerPassed;
+		return Random.Range(0, 100) < probabilityToTrigger * 100 && activateAfter <= mTriggerPassed;
 	}
 }

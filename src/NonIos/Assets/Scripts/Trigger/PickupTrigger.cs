@@ -37,7 +37,7 @@ public class PickupTrigger : MonoBehaviour {
 	public void PickUp(bool destroy){
 
 
-		if (Random.Range(0, 101) <= probabilityToTrigger * 100){
+		if (Random.Range(0, 100) < probabilityToTrigger * 100){
 
 			if(triggersToActivate.Length > 0){
 				GameObject go = GameObject.FindWithTag("Player");
