@@ -58,9 +58,6 @@ public static class Host {
 		case "gizmos":
 			Engine.DrawGizmos();
 			break;
-		case "dbg":
-			foreach(GameObject g in Engine.Objects) if(g.name == rest) Engine.Print(g.transform.position + " " + g.transform.eulerAngles);
-			break;
 		case "quit":
 			return false;
 		default:

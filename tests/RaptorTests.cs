@@ -141,4 +141,26 @@ public class RaptorTests {
 		Play.Do("wait 3");
 		Assert.Equal(AiStateMachine.State.Roaming, mAi.CurrentState);
 	}
+
+	[Fact]
+	public void ARoamingRaptorFindsItsWayRoundTheWallWithItsTailAndJerkySteps() {
+		Start(0);
+		mRaptor.transform.position = new Vector3(0, 0, 90);
+		mAi.wayPointList = new[] { Play.Get<Waypoint>("Waypoint5") };
+		mAi.NextState = AiStateMachine.State.Roaming;
+		float tail = 0, slowest = 10, fastest = 0;
+		for(int i = 0; i < 200 && (mRaptor.transform.position - new Vector3(15, 0, 90)).magnitude > 1.5f; i++) {
+			Play.Do("wait 0.1");
+			tail = Mathf.Max(tail, Mathf.Abs(Play.Find("TailBone").transform.localRotation.y));
+			slowest = Mathf.Min(slowest, mAi.CurrentSpeed);
+			fastest = Mathf.Max(fastest, mAi.CurrentSpeed);
+		}
+		Assert.InRange((mRaptor.transform.position - new Vector3(15, 0, 90)).magnitude, 0, 1.5f);
+		Assert.True(tail > 0.01f);
+		Assert.True(slowest < 0.5f && fastest == 2f);
+
+		mRaptor.transform.position = new Vector3(0, 0, 52);
+		Play.Do("wait 1");
+		Assert.Contains("[sound] RaptorFeet: raptor-water-step", Play.Output());
+	}
 }
