@@ -58,9 +58,6 @@ public class RaptorHuntDronePlayer : AbstractSoundManager {
 		{
 			AiStateMachine stateMachine = enemy.GetComponent<AiStateMachine>();
 
-			if(stateMachine == null)
-				continue;
-
 			AiStateMachine.State state = stateMachine.CurrentState;
 
 			if(state == AiStateMachine.State.Hunt || state == AiStateMachine.State.HuntFast || state == AiStateMachine.State.Attack)

@@ -27,9 +27,6 @@ public class FlareItem : MonoBehaviour {
 			return;
 		
 		EnemyVariables raptor = col.GetComponent<EnemyVariables>();
-		if(raptor == null)
-			return;
-		
 		if(!raptor.flares.Contains(this))
 			raptor.flares.Add(this);
 		
@@ -42,9 +39,6 @@ public class FlareItem : MonoBehaviour {
 			return;
 		
 		EnemyVariables raptor = col.GetComponent<EnemyVariables>();
-		if(raptor == null)
-			return;
-		
 		raptor.flares.Remove(this);
 		mRaptors.Remove(raptor);
 	}

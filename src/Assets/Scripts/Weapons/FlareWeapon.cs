@@ -24,14 +24,6 @@ public class FlareWeapon : MonoBehaviour {
 	private WeaponSelect mWeapon;
 	
 	private void Start() {
-		findReferences();
-	}
-	
-	// The weapon may be selected before its Start ran
-	private void findReferences() {
-		if(mWeapon != null)
-			return;
-		
 		mPlayerGO = GameObject.FindGameObjectWithTag("Player");
 		mPlayer = mPlayerGO.GetComponent<Player>();
 		mPlayerAnimationManager = mPlayerGO.GetComponent<PlayerAnimationManager>();
@@ -45,8 +37,6 @@ public class FlareWeapon : MonoBehaviour {
 	}
 	
 	public void WeaponSelected(bool playAudio) {
-		findReferences();
-		
 		if(playAudio) {
 			selectAudioSource.PlayOneShot(select);
 		}

@@ -28,9 +28,6 @@ public class FleshItem : MonoBehaviour {
 			return;
 		
 		EnemyVariables raptor = col.GetComponent<EnemyVariables>();
-		if(raptor == null)
-			return;
-		
 		if(!raptor.flesh.Contains(this))
 			raptor.flesh.Add(this);
 		
@@ -43,9 +40,6 @@ public class FleshItem : MonoBehaviour {
 			return;
 		
 		EnemyVariables raptor = col.GetComponent<EnemyVariables>();
-		if(raptor == null)
-			return;
-		
 		raptor.flesh.Remove(this);
 		mRaptors.Remove(raptor);
 	}

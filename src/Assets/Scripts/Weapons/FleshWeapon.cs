@@ -19,21 +19,11 @@ public class FleshWeapon : MonoBehaviour {
 	private WeaponSelect mWeapon;
 	
 	private void Start() {
-		findReferences();
-	}
-	
-	// The weapon may be used before its Start ran
-	private void findReferences() {
-		if(mWeapon != null)
-			return;
-		
 		mPlayerGO = GameObject.FindGameObjectWithTag("Player");
 		mWeapon = transform.parent.GetComponent<WeaponSelect>();
 	}
 	
 	public void WeaponSelected(bool playAudio) {
-		findReferences();
-		
 		if(playAudio) {
 			selectAudioSource.PlayOneShot(select);
 		}
@@ -43,8 +33,6 @@ public class FleshWeapon : MonoBehaviour {
 	
 	// Shows the held limb, hides the others
 	public void SetLimbType(DeadSoldier.limbTypes type) {
-		findReferences();
-		
 		fleshType = type;
 		for(int i=0; i < mWeapon.fleshGameObjects.Length; i++) {
 			mWeapon.fleshGameObjects[i].SetActiveRecursively(i == (int)type);
@@ -56,8 +44,6 @@ public class FleshWeapon : MonoBehaviour {
 		if(!hasFlesh)
 			return;
 		
-		findReferences();
-		
 		Vector3 position = mPlayerGO.transform.position + mPlayerGO.transform.forward * dropDistance;
 		
 		RaycastHit hit;
@@ -67,10 +53,7 @@ public class FleshWeapon : MonoBehaviour {
 		}
 		
 		GameObject flesh = Instantiate(fleshPrefab, position, mPlayerGO.transform.rotation) as GameObject;
-		FleshItem fleshItem = flesh.GetComponentInChildren<FleshItem>();
-		if(fleshItem != null) {
-			fleshItem.fleshType = fleshType;
-		}
+		flesh.GetComponentInChildren<FleshItem>().fleshType = fleshType;
 		
 		hasFlesh = false;
 		foreach(GameObject fleshGameObject in mWeapon.fleshGameObjects) {
