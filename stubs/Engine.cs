@@ -382,8 +382,10 @@ namespace UnityEngine
 		}
 
 		static bool Ready(Coroutine co) {
-			if (co.mOwner.mDestroyed)
+			if (co.mOwner.mDestroyed) {
+				co.mDone = true;
 				return false;
+			}
 			if (co.mWaitOp != null)
 				return co.mWaitOp.isDone;
 			if (co.mWaitCo != null)
