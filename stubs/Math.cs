@@ -194,8 +194,6 @@ namespace UnityEngine
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 	}
 
@@ -208,7 +206,6 @@ namespace UnityEngine
 		public static int Range(int min, int max) { return max <= min ? min : sRandom.Next(min, max); }
 		// max is inclusive
 		public static float Range(float min, float max) { return min + (float)sRandom.NextDouble() * (max - min); }
-		public static float value { get { return (float)sRandom.NextDouble(); } }
 	}
 
 	public struct Color
@@ -226,7 +223,6 @@ namespace UnityEngine
 		public static Color magenta { get { return new Color(1, 0, 1); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
 		public static Color gray { get { return grey; } }
-		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public override string ToString() { return string.Format("RGBA({0:F2}, {1:F2}, {2:F2}, {3:F2})", r, g, b, a); }
 	}
 
@@ -244,7 +240,6 @@ namespace UnityEngine
 		Vector3 mDirection;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; mDirection = direction.normalized; }
 		public Vector3 direction { get { return mDirection; } set { mDirection = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return origin + mDirection * distance; }
 	}
 
 	public struct RaycastHit

@@ -92,7 +92,6 @@ namespace UnityEngine
 	public class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically;
 		List<AnimationState> mStates = new List<AnimationState>();
 
 		public void AddClip(AnimationClip clip, string newName) {
@@ -105,7 +104,6 @@ namespace UnityEngine
 		public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
 
 		public bool isPlaying { get { return mStates.Any(s => s.enabled); } }
-		public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 
@@ -200,7 +198,6 @@ namespace UnityEngine
 			}
 		}
 		public void Emit() { Engine.Print("[particles] " + name + ": burst"); }
-		public void Emit(int count) { Emit(); }
 	}
 
 	public class Camera : Behaviour

@@ -117,8 +117,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) {
@@ -154,8 +152,6 @@ namespace UnityEngine
 		public Collider collider { get { return mGameObject.collider; } }
 		public Animation animation { get { return mGameObject.animation; } }
 		public Rigidbody rigidbody { get { return mGameObject.rigidbody; } }
-		public Camera camera { get { return mGameObject.camera; } }
-		public AudioSource audio { get { return mGameObject.audio; } }
 
 		public void SendMessage(string methodName) { mGameObject.SendMessage(methodName, null); }
 		public void SendMessage(string methodName, object value) { mGameObject.SendMessage(methodName, value); }
@@ -213,12 +209,5 @@ namespace UnityEngine
 					co.mDone = true;
 		}
 
-		public void StopAllCoroutines() {
-			foreach (Coroutine co in Engine.sCoroutines)
-				if (co.mOwner == this)
-					co.mDone = true;
-		}
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal static readonly string[] sNames = new string[32];
 		public static int NameToLayer(string layerName) { return Array.IndexOf(sNames, layerName); }
-		public static string LayerToName(int layer) { return sNames[layer] ?? ""; }
 	}
 
 	public static class Physics
@@ -158,7 +157,6 @@ namespace UnityEngine
 	{
 		public float drag;
 		public float angularDrag = 0.05f;
-		public float mass = 1f;
 		public bool isKinematic;
 	}
 }

@@ -1,10 +1,9 @@
 // Stand-in for Unity 3.x's engine (UnityEngine): the transform hierarchy (position and rotation, no scale).
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> mChildren = new List<Transform>();
 		Transform mParent;
@@ -43,10 +42,8 @@ namespace UnityEngine
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-		public Vector3 TransformPoint(Vector3 point) { return position + rotation * point; }
 
 		public int childCount { get { return mChildren.Count; } }
 		public int GetChildCount() { return mChildren.Count; }
@@ -62,8 +59,5 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string path) { return FindChild(path); }
-
-		public IEnumerator GetEnumerator() { return mChildren.ToArray().GetEnumerator(); }
 	}
 }
