@@ -76,7 +76,6 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { Engine.Print("[log] " + message); }
 		public static void LogWarning(object message) { Engine.Print("[warning] " + message); }
-		public static void LogError(object message) { Engine.Print("[error] " + message); }
 		public static void DrawRay(Vector3 start, Vector3 dir) {}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) {}
 		public static void DrawLine(Vector3 start, Vector3 end) {}
@@ -129,8 +128,11 @@ namespace UnityEngine
 		public static void AddScene(string name, Action build) { sScenes.Add(new KeyValuePair<string, Action>(name, build)); }
 		public static void SetLayerName(int layer, string name) { LayerMask.sNames[layer] = name; }
 
-		// Loads a level at once (at start); during frames use Application.LoadLevel.
+		// Starts the program at a level: time from zero, no input; during frames use Application.LoadLevel.
 		public static void LoadLevel(string name) {
+			sFrame = 0;
+			Time.time = 0;
+			Time.frameCount = 0;
 			Input.sHeld.Clear();
 			Input.sWasHeld.Clear();
 			Input.sAxes.Clear();

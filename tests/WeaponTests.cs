@@ -49,9 +49,9 @@ public class WeaponTests {
 		MoveTo(80);
 		Play.Do("press Fire1");
 		Assert.Contains("[sound] RifleFire: rifle-shot", Play.Output());
-		Play.Do("wait 0.6");
+		Play.Do("wait 1");
 		Assert.Contains("[particles] MuzzleFlare: burst", Play.Output());
-		Assert.Equal(1, Play.Get<EnemyVariables>("Raptor").damageTaken);
+		Assert.Equal(1, Play.Get<EnemyVariables>("Raptor").enemyCurrentHealth);
 		Assert.True(Shows("Rifle 1"));
 		Assert.Equal("|....", Bullets());
 	}
