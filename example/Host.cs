@@ -2,6 +2,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 public static class Host {
@@ -58,6 +59,9 @@ public static class Host {
 		case "gizmos":
 			Engine.DrawGizmos();
 			break;
+		case "show":
+			Show(rest);
+			break;
 		case "quit":
 			return false;
 		default:
@@ -65,6 +69,34 @@ public static class Host {
 			break;
 		}
 		return true;
+	}
+
+	// One line for each object of that name, active or not: where it is and what it plays, filters and collides.
+	static void Show(string name) {
+		GameObject[] objects = Engine.Objects.Where(g => g.name == name).ToArray();
+		if(objects.Length == 0)
+			Engine.Print("no object named " + name);
+		foreach(GameObject g in objects) {
+			string line = g.name + ": " + (g.active ? "active" : "inactive") + ", position " + Text(g.transform.position)
+				+ ", rotation " + Text(g.transform.eulerAngles);
+			AudioSource audio = g.GetComponent<AudioSource>();
+			if(audio != null)
+				line += ", volume " + Text(audio.volume) + ", pitch " + Text(audio.pitch) + (audio.isPlaying ? ", playing" : ", not playing");
+			AudioLowPassFilter filter = g.GetComponent<AudioLowPassFilter>();
+			if(filter != null)
+				line += ", low-pass " + (filter.enabled ? "on" : "off");
+			if(g.collider != null)
+				line += g.collider.isTrigger ? ", trigger" : ", solid";
+			Engine.Print(line);
+		}
+	}
+
+	static string Text(Vector3 v) {
+		return "(" + Text(v.x) + ", " + Text(v.y) + ", " + Text(v.z) + ")";
+	}
+
+	static string Text(float value) {
+		return (value == 0 ? 0f : value).ToString("F2", CultureInfo.InvariantCulture);
 	}
 
 	static float Number(string text) {
