@@ -173,10 +173,14 @@ public static class Scenes {
 		Flesh(null, 0, 0, 21);
 
 		// One of each trigger, across the way.
+		// The mask goes on well before the gas, so its handling (4 s) is over when the way leaves the gas.
+		Trigger<GasmaskTrigger>("GasmaskTrigger", 24, 1).triggerType = GasmaskTrigger.gasmaskTriggerType.Equip;
 		SoundTrigger sound = Trigger<SoundTrigger>("SoundTrigger", 26, 1);
 		sound.sounds = Clips("whistle", 3, 1f);
 		sound.timesToPlay = 1;
 		Source(sound.transform, "SoundTriggerSource");
+		// Picking up the letter sounds the whistles, if they haven't sounded yet.
+		letter.GetComponent<PickupTrigger>().triggersToActivate = new[] { sound.gameObject };
 
 		ActivationTrigger activation = Trigger<ActivationTrigger>("ActivationTrigger", 28, 1);
 		GameObject searchlight = Obj("Searchlight", null, 4, 3, 30);
@@ -207,11 +211,11 @@ public static class Scenes {
 		rocks.rocksAudioSource = Source(rocks.transform, "RockslideSource");
 		rocks.fallingStonesSound = Clips("stones", 2, 2f);
 
-		Trigger<GasmaskTrigger>("GasmaskTrigger", 38, 1).triggerType = GasmaskTrigger.gasmaskTriggerType.Equip;
 
 		GameObject gas = Obj("MustardGas", null, 0, 1, 44);
 		Box(gas, 8, 4, 6, true);
 		gas.AddComponent<MustardGas>();
+		Trigger<GasmaskTrigger>("GasmaskOffTrigger", 48.5f, 1).triggerType = GasmaskTrigger.gasmaskTriggerType.Unequip;
 
 		GameObject water = Obj("WaterStepZone", null, 0, 1, 52);
 		Box(water, 8, 2, 4, true);
@@ -236,7 +240,7 @@ public static class Scenes {
 		EnemyTrigger enemyTrigger = Trigger<EnemyTrigger>("EnemyTrigger", 58, 1);
 		enemyTrigger.tag = "EnemyTrigger";
 		enemyTrigger.enemies = new[] { raptor };
-		enemyTrigger.modeTrigger = EnemyTrigger.TriggerModes.Roaming;
+		enemyTrigger.modeTrigger = EnemyTrigger.TriggerModes.ScareRoam;
 
 		Trigger<EnemyDespawnTrigger>("EnemyDespawnTrigger", 60, 1).enemies = new[] { farRaptor };
 
@@ -474,6 +478,7 @@ public static class Scenes {
 		for(int i = 0; i < 9; i++) {
 			GameObject g = Tagged("Waypoint" + i, "Waypoint", "Default", null, -15 + 15 * (i % 3), 0, 75 + 15 * (i / 3));
 			points[i] = g.AddComponent<Waypoint>();
+			points[i].DrawGizmos = true;
 		}
 		int[,] links = { { 0, 1 }, { 1, 2 }, { 3, 4 }, { 6, 7 }, { 7, 8 }, { 0, 3 }, { 3, 6 }, { 1, 4 }, { 4, 7 }, { 2, 5 }, { 5, 8 } };
 		for(int i = 0; i < links.GetLength(0); i++) {
@@ -533,6 +538,7 @@ public static class Scenes {
 		mover.steeringDistance = 3f;
 		mover.steeringTurnFactor = 30f;
 		mover.rotationCorrectionSpeed = 5f;
+		mover.DrawPath = true;
 
 		raptor.AddComponent<EnemyVariables>().aiEyes = new[] { eye };
 		Tail t = raptor.AddComponent<Tail>();
@@ -585,6 +591,9 @@ public static class Scenes {
 		GameObject blast = Obj("Blast", explosion.transform, 4, 0, 0);
 		blast.AddComponent<ParticleEmitter>();
 		blast.AddComponent<AudioSource>();
+		// The rain over the run, that stops when the player looks at the sky.
+		GameObject rain = Obj("OutroRain", null, 0, 5, 8);
+		rain.AddComponent<ParticleEmitter>();
 
 		EndOutroTrigger end = Trigger<EndOutroTrigger>("EndOutroTrigger", 15, 1);
 		end.doFade = true;
@@ -594,7 +603,7 @@ public static class Scenes {
 		end.animationToPlay = "lookAtSky";
 		end.music = Clip("outro-music", 4f);
 		end.audioSource = Source(end.transform, "OutroMusic");
-		end.objectsToDisable = new[] { blast };
+		end.objectsToDisable = new[] { rain };
 		end.audioFadeInSpeed = 1f;
 		end.audioFadeOutSpeed = 1f;
 		end.doStartFade = true;

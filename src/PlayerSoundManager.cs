@@ -30,22 +30,21 @@ public class PlayerSoundManager : AbstractSoundManager {
 	// Distance walked between two steps
 	public float stepDistance;
 	
-	private Vector3 mLastPosition;
+	private CharacterController mController;
 	private float mDistanceWalked;
 	
 	public bool WalkInWater { get; set; }
 	
 	void Start () {
 		WalkInWater = false;
-		mLastPosition = transform.position;
+		mController = GetComponent<CharacterController>();
 		mDistanceWalked = 0;
 	}
 	
 	void Update () {
-		// Footsteps from the distance walked in the XZ plane
-		Vector3 moved = transform.position - mLastPosition;
+		// Footsteps from the distance walked in the XZ plane (the controller's own movement, not a teleport)
+		Vector3 moved = mController.velocity * Time.deltaTime;
 		moved.y = 0;
-		mLastPosition = transform.position;
 		mDistanceWalked += moved.magnitude;
 		
 		if(stepDistance > 0 && mDistanceWalked >= stepDistance) {

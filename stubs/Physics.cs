@@ -131,6 +131,9 @@ namespace UnityEngine
 
 		public bool isGrounded { get { return true; } }
 
+		// What the last Move went, a second (a teleport doesn't count).
+		public Vector3 velocity { get; private set; }
+
 		// Moves along the ground at speed (units a second); gravity is left out, the scripts keep the height.
 		public bool SimpleMove(Vector3 speed) {
 			speed.y = 0;
@@ -143,6 +146,7 @@ namespace UnityEngine
 			Collider[] solids = Active().Where(c => !c.isTrigger && c.transform.root != transform.root
 				&& Physics.Collides(gameObject.layer, c.gameObject.layer)).ToArray();
 			Vector3[] axes = { new Vector3(motion.x, 0, 0), new Vector3(0, 0, motion.z), new Vector3(0, motion.y, 0) };
+			Vector3 start = transform.position;
 			foreach (Vector3 step in axes) {
 				if (step.sqrMagnitude == 0)
 					continue;
@@ -150,6 +154,7 @@ namespace UnityEngine
 				if (!solids.Any(s => Overlaps(to, s) && !Overlaps(from, s)))
 					transform.position += step;
 			}
+			velocity = Time.deltaTime > 0 ? (transform.position - start) / Time.deltaTime : Vector3.zero;
 		}
 	}
 

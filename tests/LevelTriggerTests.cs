@@ -53,13 +53,16 @@ public class LevelTriggerTests {
 		Assert.True(Play.Find("Board").collider.isTrigger);
 		WalkTo(38.5f);
 		Assert.True(player.gasmaskEquipped);
+		Assert.Contains("[sound] Hands: gasmask-off", WalkTo(49.5f));
 
 		AiStateMachine raptor = Play.Get<AiStateMachine>("Raptor");
 		WalkTo(56.5f);
 		Assert.Equal(AiStateMachine.State.Roaming, Play.Get<AiStateMachine>("SpawnedRaptor(Clone)").CurrentState);
 		Assert.Equal(AiStateMachine.State.Idle, raptor.CurrentState);
-		WalkTo(58.5f);
+		Assert.Contains("[anim] Raptor: scare", WalkTo(58.5f));
+		Play.Do("wait 1.5");
 		Assert.Equal(AiStateMachine.State.Roaming, raptor.CurrentState);
+		Assert.Contains("[anim] Raptor: walkCycle", Play.Output());
 		Assert.True(Exists("FarRaptor"));
 		WalkTo(60.5f);
 		Assert.False(Exists("FarRaptor"));

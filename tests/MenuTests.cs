@@ -76,7 +76,9 @@ public class MenuTests {
 		float z = player.transform.position.z;
 		Assert.InRange(z, 13f, 15f);
 		Assert.Contains("[anim] OutroBody: lookAtSky", Play.Output());
-		Play.Do("wait 2", "screen");
+		Play.Do("wait 1");
+		Assert.False(Play.Find("OutroRain").active);
+		Play.Do("wait 1", "screen");
 		string s = Play.Output();
 		Assert.Contains("[sound] OutroMusic: outro-music", s);
 		Assert.Contains("box (0, 0, 1024, 768) RGBA(0.00, 0.00, 0.00, 1.00)", s);

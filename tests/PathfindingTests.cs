@@ -104,12 +104,9 @@ public class PathfindingTests {
 	[Fact]
 	public void GizmosDrawTriggersWaypointGraphPathPreviewAndARaptorsPath() {
 		Play.Level();
-		foreach(GameObject g in Engine.Objects.Where(g => g.name.StartsWith("Waypoint")))
-			g.GetComponent<Waypoint>().DrawGizmos = true;
 		Waypoint.StartWaypoint = Play.Get<Waypoint>("Waypoint0");
 		Waypoint.GoalWaypoint = Play.Get<Waypoint>("Waypoint5");
 		Waypoint.UpdatePath = true;
-		Play.Get<AiMover>("FarRaptor").DrawPath = true;
 		Play.Output();
 		Play.Do("gizmos");
 		string gizmos = Play.Output();

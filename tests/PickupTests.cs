@@ -130,8 +130,8 @@ public class PickupTests {
 	[Fact]
 	public void APickupFiresItsTriggers() {
 		Play.Level();
-		Play.Get<PickupTrigger>("FlarePickup").triggersToActivate = new[] { Play.Find("ActivationTrigger") };
+		Play.Find("Player").transform.position = new Vector3(0, 0, 13.5f);
 		Play.Do("press Use");
-		Assert.True(Play.Find("Searchlight").active);
+		Assert.Contains("[sound] SoundTriggerSource: whistle", Play.Output());
 	}
 }

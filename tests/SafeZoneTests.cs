@@ -29,7 +29,9 @@ public class SafeZoneTests {
 		Assert.False(player.ControlsDisabled);
 
 		Play.Do("press Use", "wait 1.1");
-		Assert.Contains("[sound] DoorSource: door-out", Play.Output());
+		printed = Play.Output();
+		Assert.Contains("[sound] DoorSource: door-out", printed);
+		Assert.DoesNotContain("[sound] Feet: step", printed);
 		Assert.False(player.inSafeZone);
 		Assert.Equal(new Vector3(0, 0, 66), player.transform.position);
 		Assert.False(thunder.enabled);
