@@ -211,7 +211,6 @@ public static class Scenes {
 		rocks.rocksAudioSource = Source(rocks.transform, "RockslideSource");
 		rocks.fallingStonesSound = Clips("stones", 2, 2f);
 
-
 		GameObject gas = Obj("MustardGas", null, 0, 1, 44);
 		Box(gas, 8, 4, 6, true);
 		gas.AddComponent<MustardGas>();
