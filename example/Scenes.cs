@@ -143,7 +143,7 @@ public static class Scenes {
 
 		Loading loading = g.AddComponent<Loading>();
 		loading.loading = Tex("loading", 256, 64);
-		loading.loadingPosition = new Rect(-0.2f, 0.3f, 0.25f, 0.1f);
+		loading.loadingPosition = new Rect(-0.2f, 0.3f, 4f, 0.1f);
 
 		g.AddComponent<Menu>();
 	}

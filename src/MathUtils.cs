@@ -4,10 +4,10 @@ public static class MathUtils {
 	
 	// A random point inside the box of the collider
 	public static Vector3 RandomPositionInCube(BoxCollider box) {
-		Vector3 centre = box.transform.position + box.center;
 		Vector3 half = box.size / 2f;
+		Vector3 local = box.center + new Vector3(Random.Range(-half.x, half.x), Random.Range(-half.y, half.y), Random.Range(-half.z, half.z));
 		
-		return centre + new Vector3(Random.Range(-half.x, half.x), Random.Range(-half.y, half.y), Random.Range(-half.z, half.z));
+		return box.transform.position + box.transform.rotation * local;
 	}
 	
 	// A random point in the XZ circle around centre, keeping centre's height

@@ -91,8 +91,8 @@ public class Pickup : MonoBehaviour {
 		
 	   	if (Physics.Raycast(ray, out hit, pickUpDistance, mTotalPickupLayerMask))
 		{
-			// Optimization
-			if(!indicatePickup)
+			// Off unless what the ray hits now can be picked up
+			indicatePickup = false;
 			{
 				// Successfully changed to tags as well, because with tags we can pick up things and still raycast through it, now it's consistent in that way as well. It's a nicer idea to check tags anyway.
 				int layer = hit.transform.gameObject.layer;
@@ -285,10 +285,6 @@ public class Pickup : MonoBehaviour {
 
 	private bool PickupFleshItem(GameObject flesh)
 	{
-		// Play animation
-		mPlayerAnimationMgr.PlayAnimation( PlayerAnimationManager.PlayerAnimation.PickupSwipe, 1.0f);
-		pickupCooldown = mPlayerAnimationMgr.GetAnimationState( PlayerAnimationManager.PlayerAnimation.PickupSwipe).length;
-		
 		// Checking if the flesh isn't being eaten at the moment and has flesh left
 		FleshItem fI = flesh.GetComponentInChildren<FleshItem>();
 		
@@ -311,6 +307,9 @@ public class Pickup : MonoBehaviour {
 			}
 			else
 			{
+				// Play animation
+				mPlayerAnimationMgr.PlayAnimation( PlayerAnimationManager.PlayerAnimation.PickupSwipe, 1.0f);
+				pickupCooldown = mPlayerAnimationMgr.GetAnimationState( PlayerAnimationManager.PlayerAnimation.PickupSwipe).length;
 				StartCoroutine(waitFleshPickup(fW, fI));
 				return true;
 			}

@@ -332,6 +332,8 @@ public class Player : MonoBehaviour {
 			int intToAdd = (int) mHealthCharger;
 			currentHealth += intToAdd;
 			mHealthCharger -= intToAdd;
+			if(currentHealth > maxHealth)
+				currentHealth = maxHealth;
 		}
 		else	// reset healthcharger and decrease timer
 		{

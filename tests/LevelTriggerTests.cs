@@ -64,8 +64,11 @@ public class LevelTriggerTests {
 		Assert.Equal(AiStateMachine.State.Roaming, raptor.CurrentState);
 		Assert.Contains("[anim] Raptor: walkCycle", Play.Output());
 		Assert.True(Exists("FarRaptor"));
+		EnemyDespawnTrigger despawn = Play.Get<EnemyDespawnTrigger>("EnemyDespawnTrigger");
+		despawn.enemies = new GameObject[] { null }.Concat(despawn.enemies).ToArray();	// an enemy that is gone already
 		WalkTo(60.5f);
 		Assert.False(Exists("FarRaptor"));
+		Assert.False(Exists("EnemyDespawnTrigger"));
 	}
 
 	[Fact]

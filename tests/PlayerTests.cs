@@ -21,6 +21,12 @@ public class PlayerTests {
 		Assert.False(player.ControlsDisabled);
 		Assert.False(Faded());
 		Assert.InRange(neck.forward.y, -0.01f, 0.01f);
+
+		// Without its intro meshes the intro still gives the controls back
+		Play.Start(Scenes.Level);
+		Play.Get<GuiEffects>("Player").introMissionMesh = null;
+		Play.Do("wait 3.5");
+		Assert.False(Play.Get<Player>("Player").ControlsDisabled);
 	}
 
 	[Fact]
@@ -82,6 +88,11 @@ public class PlayerTests {
 		Play.Do("wait 2.2");
 		Assert.Equal(2, player.currentHealth);
 		Play.Do("wait 2");
+		Assert.Equal(3, player.currentHealth);
+		// Several points regenerated in one frame stop at the maximum
+		player.lifeRegenSpeed = 200f;
+		player.TakeDamage(2, Player.damageType.Gas);
+		Play.Do("wait 5.2");
 		Assert.Equal(3, player.currentHealth);
 
 		player.TakeDamage(3, Player.damageType.Gas);

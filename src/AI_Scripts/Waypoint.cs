@@ -85,7 +85,8 @@ public class Waypoint : MonoBehaviour
                 // then get the index where the wp node resides,
                 // and use this index as index for the connected wp nodes in new array
                 int index = System.Array.IndexOf(waypoints, tmpWp);
-                nodes[j].ConnectedWaypoints.Add(nodes[index]);
+                if (index >= 0)
+                    nodes[j].ConnectedWaypoints.Add(nodes[index]);
             }
         }
         return nodes;

@@ -6,6 +6,7 @@ public class EnemyDespawnTrigger : AbstractTrigger {
 
 	public override void DoOnTrigger(Collider trigger){
 		foreach(GameObject go in enemies){
+			if(go == null) continue;
 			if(go.tag == "Enemy") go.GetComponent<AiMover>().ResetExtraCost();
 			Destroy(go);
 		}

@@ -30,7 +30,7 @@ public class GasmaskTrigger : AbstractTrigger {
 	}
 
 	void OnDrawGizmos () {
-		Gizmos.color = new Color(75.0f, 0.0f, 200.0f);
+		Gizmos.color = new Color(75.0f/255.0f, 0.0f, 200.0f/255.0f);
 		Gizmos.DrawWireCube(transform.position, gameObject.GetComponent<BoxCollider>().size);
 
 	}

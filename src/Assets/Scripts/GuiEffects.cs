@@ -163,8 +163,8 @@ public class GuiEffects : MonoBehaviour {
 			introBodyMesh.SetActiveRecursively(false);
 			introMissionMesh.SetActiveRecursively(true);
 			Invoke("IntroSwitchMesh", introMeshSwithTime);
-			Invoke("GivePlayerControl", introGivePlayerControlTime);
 		}
+		Invoke("GivePlayerControl", introGivePlayerControlTime);
 		
 		StartFade(0.0f, introFadeOutTime, introFadedIn, introFadeColor);
 	}

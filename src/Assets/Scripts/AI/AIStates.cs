@@ -275,6 +275,7 @@ public class RoamingFastState : AbstractState
                 mCurrentWaypoint = 0;
                 
                 mCurrentWaypointNode = mBehavior.wayPointList[mCurrentWaypoint].WaypointNode;
+                mCurrentWaypoint++;
                 
             }
             else
@@ -365,6 +366,7 @@ public class RoamingState : AbstractState
                 mCurrentWaypoint = 0;
                 
                 mCurrentWaypointNode = mBehavior.wayPointList[mCurrentWaypoint].WaypointNode;
+                mCurrentWaypoint++;
                 
             }
             else
