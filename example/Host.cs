@@ -7,12 +7,16 @@ using UnityEngine;
 
 public static class Host {
 
-	// Runs commands from the reader until quit, its end, or Application.Quit.
+	// Runs commands from the reader until quit, its end, or Application.Quit; a command it can't read is reported.
 	public static void Run(TextReader input) {
 		string line;
 		while(!Engine.QuitRequested && (line = input.ReadLine()) != null) {
-			if(!Execute(line))
-				break;
+			try {
+				if(!Execute(line))
+					break;
+			} catch(Exception e) when(e is IndexOutOfRangeException || e is ArgumentException || e is FormatException || e is OverflowException) {
+				Engine.Print("bad command: " + line.Trim());
+			}
 		}
 	}
 
