@@ -43,24 +43,24 @@ public abstract class AbstractSoundManager : MonoBehaviour {
 	}
 	
 	protected IEnumerator fadeAudio( float fadeTime, AudioFade fadeType, AudioSource source, bool stopAfterFadeOut, float maxVolume ) {
-		float mCounter = 0;
-		float mStepSize = 1f/fadeTime;
+		float counter = 0;
+		float stepSize = 1f/fadeTime;
 		
-		float mStart;
-		float mEnd;
+		float start;
+		float end;
 		
 		if( fadeType == AudioFade.In ) {
-			mStart = 0;
-			mEnd = maxVolume;
+			start = 0;
+			end = maxVolume;
 		} else {
-			mStart = maxVolume;
-			mEnd = 0;
+			start = maxVolume;
+			end = 0;
 		}
 		
-		while( mCounter <= 1f ) {
-			mCounter = mCounter + mStepSize * Time.deltaTime;
-			source.volume = Mathf.Lerp( mStart, mEnd, mCounter );
-			yield return new WaitForSeconds( mStepSize * Time.deltaTime );
+		while( counter <= 1f ) {
+			counter = counter + stepSize * Time.deltaTime;
+			source.volume = Mathf.Lerp( start, end, counter );
+			yield return new WaitForSeconds( stepSize * Time.deltaTime );
 		}
 		
 		if( fadeType == AudioFade.Out && stopAfterFadeOut ) {
@@ -71,15 +71,15 @@ public abstract class AbstractSoundManager : MonoBehaviour {
 	
 	public IEnumerator fadeAudioListener( float fadeTime ) {
 		
-		float mStart = AudioListener.volume;
-		float mEnd = 0;
-		float mCounter = 0;
-		float mStepSize = 1f/fadeTime;
+		float start = AudioListener.volume;
+		float end = 0;
+		float counter = 0;
+		float stepSize = 1f/fadeTime;
 		
-		while( mCounter <= 1f ) {
-			mCounter = mCounter + mStepSize * Time.deltaTime;
-			AudioListener.volume = Mathf.Lerp( mStart, mEnd, mCounter );
-			yield return new WaitForSeconds( mStepSize * Time.deltaTime );
+		while( counter <= 1f ) {
+			counter = counter + stepSize * Time.deltaTime;
+			AudioListener.volume = Mathf.Lerp( start, end, counter );
+			yield return new WaitForSeconds( stepSize * Time.deltaTime );
 		}
 	}
 	

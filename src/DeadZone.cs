@@ -43,13 +43,13 @@ public class DeadZone : MonoBehaviour
             mAmbSndMgr.rainSource.volume = 0.0f;
         }
         else if ( dist <  startVolumeAdjustmentRadius * startVolumeAdjustmentRadius) {
-            float sinVal = (dist - muteVolumeRadius * muteVolumeRadius)/(startVolumeAdjustmentRadius * startVolumeAdjustmentRadius - muteVolumeRadius * muteVolumeRadius);
+            float volumeFraction = (dist - muteVolumeRadius * muteVolumeRadius)/(startVolumeAdjustmentRadius * startVolumeAdjustmentRadius - muteVolumeRadius * muteVolumeRadius);
 
-            mAmbSndMgr.thunderSource.volume = Mathf.Lerp(0.0f, mInitThunderVol, sinVal);
-            mAmbSndMgr.ambientDinoSource.volume = Mathf.Lerp(0.0f, mInitAmbDinoVol, sinVal);
-            mAmbSndMgr.ambientGunShotSource.volume = Mathf.Lerp(0.0f, mInitAmbGunVol, sinVal);
-            mAmbSndMgr.ambientSpeakBoomSource.volume = Mathf.Lerp(0.0f, mInitAmbSBVol, sinVal);
-            mAmbSndMgr.rainSource.volume = Mathf.Lerp(0.0f, mInitRainVol, sinVal);
+            mAmbSndMgr.thunderSource.volume = Mathf.Lerp(0.0f, mInitThunderVol, volumeFraction);
+            mAmbSndMgr.ambientDinoSource.volume = Mathf.Lerp(0.0f, mInitAmbDinoVol, volumeFraction);
+            mAmbSndMgr.ambientGunShotSource.volume = Mathf.Lerp(0.0f, mInitAmbGunVol, volumeFraction);
+            mAmbSndMgr.ambientSpeakBoomSource.volume = Mathf.Lerp(0.0f, mInitAmbSBVol, volumeFraction);
+            mAmbSndMgr.rainSource.volume = Mathf.Lerp(0.0f, mInitRainVol, volumeFraction);
         }
     }
 

@@ -63,16 +63,16 @@ public class EnemySoundManager : AbstractSoundManager
     private void Start()
     {
         // Link our audiosource array to the editor world - LinkAudioSources
-        mAudioSources[0] = stepAudioSource;
-        mAudioSources[1] = stepWaterAudioSource;
-        mAudioSources[2] = collidingAudioSource;
-        mAudioSources[3] = damageAudioSource;
-        mAudioSources[4] = mouthAudioSource;
-        mAudioSources[5] = awareOfPlayerAudioSource;
-        mAudioSources[6] = huntAudioSource;
-        mAudioSources[7] = attackAudioSource;
-        mAudioSources[8] = scaredByFlareAudioSource;
-        mAudioSources[9] = continuousAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.Step] = stepAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.WaterStep] = stepWaterAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.Collide] = collidingAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.TakeDamage] = damageAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.Death] = mouthAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.AwareOfPlayer] = awareOfPlayerAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.HuntScream] = huntAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.Attack] = attackAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.ScaredByFlare] = scaredByFlareAudioSource;
+        mAudioSources[(int)mAudioSourceTypes.Continuous] = continuousAudioSource;
 
         WaterStep = false;
 
@@ -170,7 +170,7 @@ public class EnemySoundManager : AbstractSoundManager
         mHunting = true;
         playSpecificSoundOnSource(EnemySoundManager.mAudioSourceTypes.HuntScream, huntingScreamSound);
 
-        StartCoroutine(pitchAudioSourceOverTime(mAudioSources[6], huntScreamMaxPitch, huntScreamPitchStepSize));
+        StartCoroutine(pitchAudioSourceOverTime(mAudioSources[(int)mAudioSourceTypes.HuntScream], huntScreamMaxPitch, huntScreamPitchStepSize));
     }
 
     public void StopHuntScream()
@@ -180,7 +180,7 @@ public class EnemySoundManager : AbstractSoundManager
 
         stopSoundFromSource(EnemySoundManager.mAudioSourceTypes.HuntScream);
 
-        mAudioSources[6].pitch = 0;
+        mAudioSources[(int)mAudioSourceTypes.HuntScream].pitch = 0;
     }
 
     public void HuntFastScream()
@@ -188,7 +188,7 @@ public class EnemySoundManager : AbstractSoundManager
         mHuntingFast = true;
         playSpecificSoundOnSource(EnemySoundManager.mAudioSourceTypes.HuntScream, huntingFastScreamSound);
 
-        StartCoroutine(pitchAudioSourceOverTime(mAudioSources[6], huntScreamMaxPitch, huntScreamPitchStepSize));
+        StartCoroutine(pitchAudioSourceOverTime(mAudioSources[(int)mAudioSourceTypes.HuntScream], huntScreamMaxPitch, huntScreamPitchStepSize));
     }
 
     public void Attack()

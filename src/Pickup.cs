@@ -175,10 +175,10 @@ public class Pickup : MonoBehaviour {
 				picked = PickupFleshItem(hit.transform.gameObject);
 				break;
 			case "PickupLetter":
-				picked = PickupLetter(hit.transform.parent.gameObject.gameObject.GetComponent<PickupTrigger>());
+				picked = PickupLetter(hit.transform.parent.gameObject.GetComponent<PickupTrigger>());
 				break;
 			case "PickupRifle":
-				picked = PickupRifle(hit.transform.parent.gameObject.gameObject.GetComponent<PickupTrigger>());
+				picked = PickupRifle(hit.transform.parent.gameObject.GetComponent<PickupTrigger>());
 				break;
 			case "Piano":
 				picked = false;
@@ -298,8 +298,7 @@ public class Pickup : MonoBehaviour {
 			FleshWeapon fW = mWeaponSelect.GetWeapon(WeaponSelect.weapon.Flesh).GetComponent<FleshWeapon>();
 			
 			// There's an error where the flesh item remains, after already equipping it, as his other arm. To fix that I just put in another clause to not pick any flesh up if the flesh weapon already has flesh
-			bool hasFlesh = fW.hasFlesh;
-			if(hasFlesh)
+			if(fW.hasFlesh)
 			{
 				mPlayerSound.FailToPickup();
 			

@@ -414,13 +414,13 @@ public class Player : MonoBehaviour {
 	{
 		int groundLayerMask = 16384;
 		
-		RaycastHit hit2;
-		bool hitSomething = Physics.Raycast( gameObject.transform.position + new Vector3(0,1f,0), Vector3.down, out hit2, 4.0f, groundLayerMask);
+		RaycastHit hit;
+		bool hitSomething = Physics.Raycast( gameObject.transform.position + new Vector3(0,1f,0), Vector3.down, out hit, 4.0f, groundLayerMask);
 		
 		if(hitSomething)
 		{
-			if(gameObject.transform.position.y > hit2.point.y + 0.5f)
-				gameObject.transform.position = new Vector3( gameObject.transform.position.x, hit2.point.y + 0.1f, gameObject.transform.position.z);
+			if(gameObject.transform.position.y > hit.point.y + 0.5f)
+				gameObject.transform.position = new Vector3( gameObject.transform.position.x, hit.point.y + 0.1f, gameObject.transform.position.z);
 		}
 	}
 	
@@ -496,7 +496,7 @@ public class Player : MonoBehaviour {
 			mSafeZoneToEnter = hit.transform.parent.GetComponent<SafeZone>();
 			
 			// Play sound
-			mSafeZoneToEnter.GetComponent<SafeZone>().WalkThroughDoor();
+			mSafeZoneToEnter.WalkThroughDoor();
 		}
 	}
 	

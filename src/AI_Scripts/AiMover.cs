@@ -314,29 +314,29 @@ public class AiMover : MonoBehaviour
 
         if (leftDetection || rightDetection)
         {
-            float tmpLength = steeringDistance;
-            float tmpLength2 = steeringDistance;
+            float leftLength = steeringDistance;
+            float rightLength = steeringDistance;
 
             if (leftDetection)
             {
-                tmpLength = hitLeft.distance;
+                leftLength = hitLeft.distance;
             }
             if (rightDetection)
             {
-                tmpLength2 = hitRight.distance;
+                rightLength = hitRight.distance;
             }
 
             Quaternion rotation;
 
-            if (tmpLength < tmpLength2)
+            if (leftLength < rightLength)
             {
-                rayLength = tmpLength2;
-                rotation = Quaternion.AngleAxis(steeringTurnFactor * 1 / tmpLength2, Vector3.up);
+                rayLength = rightLength;
+                rotation = Quaternion.AngleAxis(steeringTurnFactor * 1 / rightLength, Vector3.up);
             }
             else
             {
-                rayLength = tmpLength;
-                rotation = Quaternion.AngleAxis(-steeringTurnFactor * 1 / tmpLength, Vector3.up);
+                rayLength = leftLength;
+                rotation = Quaternion.AngleAxis(-steeringTurnFactor * 1 / leftLength, Vector3.up);
             }
 
             Vector3 newDirection = rotation * steeringDirection;

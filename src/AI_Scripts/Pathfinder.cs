@@ -218,7 +218,7 @@ namespace Pathfinder
 
         private int parent(int index)
         {
-            return (int)Math.Floor((float)((index + 1) / 2)) - 1;
+            return (index + 1) / 2 - 1;
         }
 
         private int leftChild(int index)

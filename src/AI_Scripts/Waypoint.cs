@@ -140,9 +140,9 @@ public class Waypoint : MonoBehaviour
                     Gizmos.DrawLine(StartWaypoint.transform.position + offset, path[0].Position + offset);
                 }
 
-                for (int ajs = 0; ajs < (path.Count - 1); ajs++)
+                for (int i = 0; i < (path.Count - 1); i++)
                 {
-                    Gizmos.DrawLine((path[ajs].Position + offset), (path[ajs + 1].Position + offset));
+                    Gizmos.DrawLine((path[i].Position + offset), (path[i + 1].Position + offset));
                 }
             }
         }

@@ -113,7 +113,6 @@ public class RifleWeapon : MonoBehaviour {
 				shootingDirection.y += Random.Range(-maxShootingDirectionError, maxShootingDirectionError);
 				Ray ray = new Ray(transform.position, shootingDirection);
 				RaycastHit hit;
-				hit = new RaycastHit ();
 				int mask = (1 << 13);
 				Debug.DrawRay(transform.position, shootingDirection * shootingDistance);
 				Physics.Raycast (ray, out hit, shootingDistance, mask);

@@ -44,9 +44,9 @@ public class WeaponSelect : MonoBehaviour {
 		mPlayerScript = mPlayerGO.GetComponent<Player>();
 		mPlayerAnimationManager = mPlayerGO.GetComponent<PlayerAnimationManager>();
 		
-		mFlareWeapon = mWeapons[1].GetComponent<FlareWeapon>();
-		mFleshWeapon = mWeapons[2].GetComponent<FleshWeapon>();
-		mRifleWeapon = mWeapons[3].GetComponent<RifleWeapon>();
+		mFlareWeapon = mWeapons[(int)weapon.Flare].GetComponent<FlareWeapon>();
+		mFleshWeapon = mWeapons[(int)weapon.Flesh].GetComponent<FleshWeapon>();
+		mRifleWeapon = mWeapons[(int)weapon.Rifle].GetComponent<RifleWeapon>();
 
 		firstRun = true;
 		ChangingWeapon = false;
@@ -84,26 +84,26 @@ public class WeaponSelect : MonoBehaviour {
 		}
 	}
 	
-	public void SwitchWeapon(WeaponSelect.weapon mSwitchTo, bool playAudio) {
+	public void SwitchWeapon(WeaponSelect.weapon switchTo, bool playAudio) {
 		// Check if we should drop the flesh that's currently equipped
-		if(this.currentWeapon == WeaponSelect.weapon.Flesh && mSwitchTo != WeaponSelect.weapon.Flesh) {
+		if(this.currentWeapon == WeaponSelect.weapon.Flesh && switchTo != WeaponSelect.weapon.Flesh) {
 			mFleshWeapon.DropFlesh();
 		}
 
 		ChangingWeapon = true;
 		mPlayAudio = playAudio;
 		
-		if(currentWeapon == WeaponSelect.weapon.Rifle && mSwitchTo != currentWeapon) {
-			currentWeapon = mSwitchTo;
+		if(currentWeapon == WeaponSelect.weapon.Rifle && switchTo != currentWeapon) {
+			currentWeapon = switchTo;
 			mRifleWeapon.reloadAudioSource.PlayOneShot(mRifleWeapon.putAwayRifle);
 			mPlayerAnimationManager.PlayAnimation(PlayerAnimationManager.PlayerAnimation.PutAwayRifle, 1.0f);
 			Invoke("ChangeWeapon", mPlayerAnimationManager.GetAnimationState(PlayerAnimationManager.PlayerAnimation.PutAwayRifle).length);
-		} else if(currentWeapon == WeaponSelect.weapon.Flare && mSwitchTo != currentWeapon && mSwitchTo != WeaponSelect.weapon.Flesh && mFlareWeapon.currentFlareAmmo > 0) {
-			currentWeapon = mSwitchTo;
+		} else if(currentWeapon == WeaponSelect.weapon.Flare && switchTo != currentWeapon && switchTo != WeaponSelect.weapon.Flesh && mFlareWeapon.currentFlareAmmo > 0) {
+			currentWeapon = switchTo;
 			mPlayerAnimationManager.PlayBackwardsAnimation(PlayerAnimationManager.PlayerAnimation.PrepareFlare, -1f);
 			Invoke("ChangeWeapon", mPlayerAnimationManager.GetAnimationState(PlayerAnimationManager.PlayerAnimation.PrepareFlare).length);
 		} else {
-			currentWeapon = mSwitchTo;
+			currentWeapon = switchTo;
 			ChangeWeapon();
 		}
 	}

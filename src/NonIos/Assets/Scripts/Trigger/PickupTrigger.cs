@@ -73,8 +73,7 @@ public class PickupTrigger : MonoBehaviour {
 	}
 
 	void togglePickupableItem(bool enabled){
-		int i = 0;
-		for (i = 0; i < gameObject.transform.childCount; i++) {
+		for (int i = 0; i < gameObject.transform.childCount; i++) {
 			
 			gameObject.transform.GetChild (i).gameObject.SetActiveRecursively (enabled);
 			

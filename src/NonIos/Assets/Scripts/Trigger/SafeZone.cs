@@ -31,7 +31,7 @@ public class SafeZone : AbstractSoundManager {
 	private float mNextWindTime;
 
 	void Start () {
-		mPlayerGo = GameObject.FindGameObjectWithTag("Player") as GameObject;
+		mPlayerGo = GameObject.FindGameObjectWithTag("Player");
 
 		mPlayer = mPlayerGo.GetComponent<Player>();
 	}
