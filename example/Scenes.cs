@@ -1,6 +1,5 @@
 // The build's scenes, made in code in their plainest form (the engine's scene files are not part of the project):
 // objects carrying the game's scripts with their inspector values, blank textures and silent clips.
-using Pathfinder;
 using UnityEngine;
 
 public static class Scenes {
@@ -154,7 +153,7 @@ public static class Scenes {
 		GameObject ground = Tagged("Ground", "Untagged", "Terrain", null, 0, -0.51f, 50);
 		Box(ground, 200, 1, 300, false);
 
-		GameObject player = PlayerRig();
+		PlayerRig();
 		Waypoint[] waypoints = WaypointGrid();
 		Ambience();
 
@@ -243,7 +242,7 @@ public static class Scenes {
 
 		Trigger<EnemyDespawnTrigger>("EnemyDespawnTrigger", 60, 1).enemies = new[] { farRaptor };
 
-		SafeZone(player);
+		SafeZone();
 
 		DeadZone dead = Obj("DeadZone", null, -30, 0, 70).AddComponent<DeadZone>();
 		dead.startVolumeAdjustmentRadius = 12f;
@@ -428,7 +427,7 @@ public static class Scenes {
 		return root;
 	}
 
-	static void SafeZone(GameObject player) {
+	static void SafeZone() {
 		GameObject zone = Obj("SafeZone", null, 0, 0, 66);
 		SafeZone safe = zone.AddComponent<SafeZone>();
 		Box(Tagged("Door", "Untagged", "SafeZone", zone.transform, 2.5f, 1, 0), 1, 2, 2, false);

@@ -407,7 +407,6 @@ namespace UnityEngine
 				} catch (Exception e) {
 					LastException = e;
 					Print("[exception] coroutine of " + co.mOwner.GetType().Name + ": " + e);
-					more = false;
 					co.mStack.Clear();
 					break;
 				}

@@ -52,6 +52,6 @@ public static class Play {
 
 	// Walks forward (north) for the given number of units at the normal speed.
 	public static void Walk(float units) {
-		Do("axis Vertical 1", "wait " + (units / 4f - 0.02f).ToString(System.Globalization.CultureInfo.InvariantCulture), "axis Vertical 0");
+		Do("axis Vertical 1", "wait " + (units / 4f - Engine.DeltaTime).ToString(System.Globalization.CultureInfo.InvariantCulture), "axis Vertical 0");
 	}
 }
